@@ -1,0 +1,101 @@
+using System;
+using Inventor;
+using System.Xml;
+
+namespace QuickStepControler
+{
+    class clsAddElement
+    {
+        #region Elements
+
+        /// <summary>
+        /// Places the part named by the ID attribute at the source occurrence's
+        /// "Connection_Element" work point, then recurses into a nested addelement. Any failure is
+        /// swallowed and true is still returned.
+        /// </summary>
+        internal bool _addElement(Inventor.Application oApp, AssemblyDocument oAssyDoc, Inventor.ComponentOccurrence oOccSource, XmlNode xElement, string sPrjPath)
+        {
+            AssemblyComponentDefinition oAssyCompDef = oAssyDoc.ComponentDefinition;
+            bool bAddElements = true;
+            string sFileName = xElement.Attributes["ID"].Value.ToString();
+            // sPrjPath must already end with a separator, since the name and ".ipt" are appended
+            // directly.
+            string sFilwWithPath = sPrjPath + sFileName + ".ipt";
+
+            Matrix oMat = oAssyCompDef.Application.TransientGeometry.CreateMatrix();
+            double dRotationAngle = 0;
+            clsRotation oRotationChk = new clsRotation();
+            bool bRotate = oRotationChk._chkForRotation(xElement);
+            WorkPoint wPC = null;
+
+            PartComponentDefinition PartCD;
+
+            if (bRotate)
+            {
+                // The assembly's first work point is the default rotation centre, used when the
+                // part or its named axis cannot be opened.
+                Point pRotCenter = oAssyCompDef.WorkPoints[1].Point;
+                Vector vAxis;
+                Matrix oRotMat;
+                try
+                {
+                    PartDocument oPartDoc = (PartDocument)oApp.Documents.Open(sFilwWithPath, false);
+                    // The work axis is looked up by the full attribute name, for example
+                    // "rotation_z", so the part must carry an axis with exactly that name.
+                    WorkAxis oAxis = oPartDoc.ComponentDefinition.WorkAxes[oRotationChk.sAxleName];
+                    pRotCenter = oAxis.Line.RootPoint;
+                }
+                catch { }
+                // iNumAxle is 1 to 3 for x, y or z. An invalid axis leaves it at 0, and the
+                // resulting exception is not caught here.
+                vAxis = oAssyDoc.ComponentDefinition.WorkAxes[oRotationChk.iNumAxle].Line.Direction.AsVector();
+                oRotMat = oApp.TransientGeometry.CreateMatrix();
+                // The angle is given in degrees and converted to radians, so 90 becomes 90 / 180 *
+                // PI, about 1.5708.
+                oRotMat.SetToRotation(oRotationChk.dRotationAngle / 180 * Math.PI, vAxis, pRotCenter);
+                oMat.MultiplyBy(oRotMat);
+            }
+                
+            PartCD = (PartComponentDefinition)oOccSource.Definition;
+            try
+            {
+                object oBrepOrigin;
+                oOccSource.CreateGeometryProxy(PartCD.WorkPoints["Connection_Element"], out oBrepOrigin);
+                WorkPointProxy wPP = null;
+                wPP = (WorkPointProxy)oBrepOrigin;
+
+                Point pOC = oAssyDoc.ComponentDefinition.WorkPoints[1].Point;
+                Point pOP = wPP.Point;
+
+                // Translation runs from the assembly's first work point to the source connection
+                // point.
+                Vector oTrans = pOC.VectorTo(pOP);
+
+                // The rotation is applied first and the translation is set afterwards, so the
+                // rotated part is moved as a whole onto the connection point.
+                oMat.SetTranslation(oTrans, false);
+
+                ComponentOccurrence oAddOcc = oAssyDoc.ComponentDefinition.Occurrences.Add(sFilwWithPath, oMat);
+
+
+                XmlNode xAddEle = null;
+                try
+                {
+                    xAddEle = xElement.SelectSingleNode("addelement");
+                    if (xAddEle != null)
+                    {
+                        clsAddElement oAddEle = new clsAddElement();
+                        // Each nested addelement is placed relative to the occurrence just added,
+                        // which allows chains of any depth.
+                        oAddEle._addElement(oApp, oAssyDoc, oAddOcc, xAddEle, sPrjPath);
+                    }
+                }
+                catch { }
+
+            }
+            catch { }
+            return bAddElements;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,81 @@
+using System;
+using System.Threading;
+
+namespace QuickStepControler
+{
+    class clsIVcontrol
+    {
+        #region Fields
+        private Inventor.Application oIVapp;
+        internal Inventor.Application _oIVapp { get { return oIVapp; } }
+        #endregion
+
+        #region Methods
+
+        /// <summary>
+        /// Always returns true: startInventor never reports failure.
+        /// </summary>
+        internal bool getInvenorApp(string sIVpath)
+        {
+            if (!startInventor(sIVpath))
+                return false;
+
+            return true;
+        }
+
+        internal bool startInventor(string sIVpath)
+        {
+            Type invAppType;
+            invAppType = Type.GetTypeFromProgID("Inventor.Application");
+            try
+            {
+                // If creation fails, oIVapp stays null. waitForInventor then keeps catching the
+                // NullReferenceException, so the loop never ends.
+                oIVapp = Activator.CreateInstance(invAppType) as Inventor.Application;
+            }
+            catch { }
+            // Loops until Ready is true, pumping messages so the form stays responsive during
+            // startup.
+            for (bool bStarted = false; !bStarted; bStarted = waitForInventor())
+            {
+                System.Windows.Forms.Application.DoEvents();
+            }
+            oIVapp.Visible = true;
+
+            return true;
+        }
+
+        private bool waitForInventor()
+        {
+            try
+            {
+                if (oIVapp.Ready)
+                    return true;
+                return false;
+            }
+            catch
+            {
+
+                // While the COM server is still starting, property access throws, so the loop
+                // pauses for 2 seconds before retrying.
+                System.Threading.Thread.Sleep(2000);
+                System.Windows.Forms.Application.DoEvents();
+                return false;
+            }
+        }
+
+        internal void stopInventor()
+        {
+            // Dialogs are re-enabled before quitting.
+            oIVapp.SilentOperation = false;
+            try
+            {
+                oIVapp.Quit();
+                oIVapp = null;
+            }
+            catch { }
+
+        }
+        #endregion
+    }
+}
