@@ -25,13 +25,11 @@ namespace QuickStepControler
 
         internal bool startInventor(string sIVpath)
         {
-            Type invAppType;
-            invAppType = Type.GetTypeFromProgID("Inventor.Application");
             try
             {
                 // If creation fails, oIVapp stays null. waitForInventor then keeps catching the
                 // NullReferenceException, so the loop never ends.
-                oIVapp = Activator.CreateInstance(invAppType) as Inventor.Application;
+                oIVapp = Microsoft.VisualBasic.Interaction.CreateObject("Inventor.Application") as Inventor.Application;
             }
             catch { }
             // Loops until Ready is true, pumping messages so the form stays responsive during

@@ -118,6 +118,10 @@ namespace QuickStepControler
             {
                 if( oDInfo.Exists)
                 {
+                    // Outside Windows there are no mapped drives (and no ACL or mpr.dll): the
+                    // path comes back trimmed, as a local path does on Windows.
+                    if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+                        return sPath.Trim();
                     // Reading the ACL throws when access is denied, which sends the call to the
                     // catch and returns "".
                     DirectorySecurity dSecurity = new DirectorySecurity(sPath,AccessControlSections.Access);

@@ -86,10 +86,10 @@ namespace QuickStepControler
                 return;
             }
 
-            FSW = new FileSystemWatcher(myQSsettings._sPathXML, "*.xml");
+            FSW = new FileSystemWatcher(Path.GetFullPath(myQSsettings._sPathXML), "*.xml");
             FSW.Created += new FileSystemEventHandler(FSW_Created);
             FSW.Deleted += new FileSystemEventHandler(FSW_Deleted);
-            FSWdel = new FileSystemWatcher(myQSsettings._sPathXML, "*.err");
+            FSWdel = new FileSystemWatcher(Path.GetFullPath(myQSsettings._sPathXML), "*.err");
             FSWdel.Deleted += new FileSystemEventHandler(FSWdel_Deleted);
 
             FSW.EnableRaisingEvents = true;
@@ -271,7 +271,8 @@ namespace QuickStepControler
                 int iO_apwidth = _oApp.Width;
                 // Makes Inventor the owner window of this form (GWL_HWNDPARENT = -8), so the form
                 // stays above the Inventor frame.
-                IntPtr iIDDummy = SetWindowLong(this.Handle, GWL_HWNDPARENT, _oApp.MainFrameHWND);
+                if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                    SetWindowLong(this.Handle, GWL_HWNDPARENT, _oApp.MainFrameHWND);
                 _oApp.Left = this.Left;
                 _oApp.Top = this.Top;
                 _oApp.Width = iO_apwidth;
@@ -293,6 +294,7 @@ namespace QuickStepControler
                 // place and not archived.
                 sListJobs.Remove(sListJobs[0]);
                 bJobAtWork = false;
+                btnStop.Visible = true;
             }
             else // chkParts ist ok
             {
@@ -952,8 +954,8 @@ namespace QuickStepControler
             try
             {
                 string sFolder = System.IO.Path.GetDirectoryName(System.IO.Path.GetFullPath(sBasePath + "x"));
-                if (!sFolder.EndsWith("\\"))
-                    sFolder += "\\";
+                if (!sFolder.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
+                    sFolder += System.IO.Path.DirectorySeparatorChar;
                 string sFull = System.IO.Path.GetFullPath(sBasePath + sRelPath);
                 return sFull.StartsWith(sFolder, StringComparison.OrdinalIgnoreCase);
             }
