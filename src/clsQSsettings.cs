@@ -83,7 +83,8 @@ namespace QuickStepControler
 
         private bool chkPath(string sPathName)
         {
-            if (Directory.Exists(sPathName))
+            // "\\" is left of a path that ConvertToUNC did not find; as the root it would exist.
+            if (sPathName != "\\" && Directory.Exists(sPathName))
                 return true;
             return false;
         }

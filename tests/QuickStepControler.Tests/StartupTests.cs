@@ -1,0 +1,39 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+namespace QuickStepControler.Tests
+{
+    public class StartupTests
+    {
+        [Fact]
+        public void StartupReadsTheSettingsFileAndRefusesAMissingFolderOrCadProgram()
+        {
+            using (var w = new World(false))
+            {
+                var s = new clsQSsettings();
+                Assert.Equal("", s._Initialize());
+                Assert.Equal(w.Parts + "\\", s._sCadFilePath);
+                Assert.Equal(w.Jobs + "\\", s._sPathXML);
+                Assert.Equal(w.Zip + "\\", s._sPathZIP);
+                Assert.Equal("PinRotation", s._sUserPropName);
+
+                // A folder that is not there: the program says so in a message box, which is closed here.
+                World.Settings(typeof(Inventor.Application).Assembly.Location, w.Parts, w.Jobs, Path.Combine(w.Root, "nozip"));
+                string sError = null;
+                var closer = new Timer { Interval = 300 };
+                closer.Tick += (o, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) f.Close(); };
+                closer.Start();
+                sError = new clsQSsettings()._Initialize();
+                closer.Dispose();
+                Assert.Equal("The Path \\", sError);
+
+                string sCad = Path.Combine(w.Root, "Inventor.exe");
+                World.Settings(sCad, w.Parts, w.Jobs, w.Zip);
+                Assert.Equal("The File " + sCad, new clsQSsettings()._Initialize());
+            }
+        }
+    }
+}
