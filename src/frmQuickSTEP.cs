@@ -240,8 +240,10 @@ namespace QuickStepControler
                         // nix
                     }
                     // The window was parented to Inventor's main frame through SetWindowLong;
-                    // recreating the handle detaches it again.
-                    this.RecreateHandle();
+                    // recreating the handle detaches it again (on Windows only, as SetWindowLong;
+                    // Mono would also run Form_Load again).
+                    if (Environment.OSVersion.Platform == PlatformID.Win32NT)
+                        this.RecreateHandle();
                 }
             }
         }//timerJobs_Tick
