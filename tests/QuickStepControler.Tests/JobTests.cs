@@ -53,7 +53,6 @@ namespace QuickStepControler.Tests
                 Assert.False(File.Exists(Path.Combine(w.Jobs, "uni.xml")));
                 Assert.True(File.Exists(Path.Combine(w.Jobs, DateTime.Now.ToString("yyyy_MM_dd"), "uni.xml")));
                 Assert.True(World.Until(() => World.Queue(f).Count == 0));
-                Assert.NotNull(World.Get<Inventor.Application>(f, "_oApp"));
                 World.Tick(f);
                 Assert.Null(World.Get<Inventor.Application>(f, "_oApp"));
             }

@@ -53,7 +53,9 @@ namespace QuickStepControler.Tests
         {
             using (var w = new World())
             {
+                // Two jobs: one runs, the other keeps the stand-in running.
                 w.Job("one.xml", World.UniEnds + "<traegersteckerseite ID=\"C1\"/>", "bestelltbuchseseite", "0");
+                w.Job("two.xml", World.UniEnds + "<traegersteckerseite ID=\"C1\"/>", "bestelltbuchseseite", "0");
                 frmQuickSTEP f = w.Form();
                 World.Get<CheckBox>(f, "chkModelVisible").Checked = false;
                 World.Tick(f);
