@@ -59,13 +59,13 @@ namespace Inventor
                 if (f[0] == "box")
                     c.box = new Box(new Point(n(1), n(2), n(3)), new Point(n(4), n(5), n(6)));
                 else if (f[0] == "point")
-                    c.WorkPoints.Add(new WorkPoint(f[1], new Point(n(2), n(3), n(4))));
+                    c.WorkPoints.items.Add(new WorkPoint(f[1], new Point(n(2), n(3), n(4))));
                 else if (f[0] == "axis")
-                    c.WorkAxes.Add(new WorkAxis(f[1], new Point(n(2), n(3), n(4)), new Vector(n(5), n(6), n(7))));
+                    c.WorkAxes.items.Add(new WorkAxis(f[1], new Point(n(2), n(3), n(4)), new Vector(n(5), n(6), n(7))));
                 else if (f[0] == "property")
-                    d.PropertySets[4][f[1]] = new Property { Value = string.Join(" ", f.Skip(2)) };
+                    d.PropertySets[4].items[f[1]] = new Property { Value = string.Join(" ", f.Skip(2)) };
                 else if (f[0] == "parameter")
-                    c.Parameters.UserParameters[f[1]] = new UserParameter { Value = n(2) };
+                    c.Parameters.UserParameters.items[f[1]] = new UserParameter { Value = n(2) };
                 else
                     throw new InvalidDataException(file + ": unknown entry " + line);
             }
@@ -83,10 +83,10 @@ namespace Inventor
                         .SelectMany(p => new[] { p.X, p.Y, p.Z }).Select(v => (Math.Round(v, 4) + 0.0).ToString("F4", CultureInfo.InvariantCulture)))));
             Func<Point, string> pt = p => Num(p.X) + " " + Num(p.Y) + " " + Num(p.Z);
             return new[] { "box " + pt(c.box.MinPoint) + " " + pt(c.box.MaxPoint) }
-                .Concat(c.WorkPoints.Skip(1).Select(w => "point " + w.Name + " " + pt(w.Point)))
-                .Concat(c.WorkAxes.Skip(3).Select(a => "axis " + a.Name + " " + pt(a.Root) + " " + pt(new Point(a.Direction.X, a.Direction.Y, a.Direction.Z))))
-                .Concat(PropertySets[4].Select(p => "property " + p.Key + " " + p.Value.Value))
-                .Concat(c.Parameters.UserParameters.Select(p => "parameter " + p.Key + " " + Num(Convert.ToDouble(p.Value.Value, CultureInfo.InvariantCulture))));
+                .Concat(c.WorkPoints.items.Skip(1).Select(w => "point " + w.Name + " " + pt(w.Point)))
+                .Concat(c.WorkAxes.items.Skip(3).Select(a => "axis " + a.Name + " " + pt(a.Root) + " " + pt(new Point(a.Direction.X, a.Direction.Y, a.Direction.Z))))
+                .Concat(PropertySets[4].items.Select(p => "property " + p.Key + " " + p.Value.Value))
+                .Concat(c.Parameters.UserParameters.items.Select(p => "parameter " + p.Key + " " + Num(Convert.ToDouble(p.Value.Value, CultureInfo.InvariantCulture))));
         }
     }
 
@@ -97,13 +97,21 @@ namespace Inventor
         public PropertySet this[int index] { get { return sets[index - 1]; } }
     }
 
-    public class PropertySet : Dictionary<string, Property> { }
+    public class PropertySet
+    {
+        internal readonly Dictionary<string, Property> items = new Dictionary<string, Property>();
+        public Property this[string name] { get { return items[name]; } }
+    }
 
     public class Property { public object Value { get; set; } }
 
     public class UserParameter { public object Value { get; set; } }
 
-    public class UserParameters : Dictionary<string, UserParameter> { }
+    public class UserParameters
+    {
+        internal readonly Dictionary<string, UserParameter> items = new Dictionary<string, UserParameter>();
+        public UserParameter this[string name] { get { return items[name]; } }
+    }
 
     public class Parameters { public UserParameters UserParameters { get; } = new UserParameters(); }
 
@@ -170,19 +178,23 @@ namespace Inventor
 
         public void TransformOccurrences(ObjectCollection occurrences, ObjectCollection transforms, bool ignoreConstraints)
         {
-            for (int i = 0; i < occurrences.Count; i++)
-                ((ComponentOccurrence)occurrences[i]).Transformation = (Matrix)transforms[i];
+            for (int i = 0; i < occurrences.items.Count; i++)
+                ((ComponentOccurrence)occurrences.items[i]).Transformation = (Matrix)transforms.items[i];
         }
     }
 
     /// <summary>1-based, in insertion order.</summary>
-    public class ComponentOccurrences : List<ComponentOccurrence>
+    public class ComponentOccurrences : IEnumerable<ComponentOccurrence>
     {
+        internal readonly List<ComponentOccurrence> items = new List<ComponentOccurrence>();
         private readonly AssemblyComponentDefinition owner;
         private readonly Dictionary<string, int> counts = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
         internal ComponentOccurrences(AssemblyComponentDefinition owner) { this.owner = owner; }
 
-        public new ComponentOccurrence this[int index] { get { return base[index - 1]; } }
+        public ComponentOccurrence this[int index] { get { return items[index - 1]; } }
+        public int Count { get { return items.Count; } }
+        public IEnumerator<ComponentOccurrence> GetEnumerator() { return items.GetEnumerator(); }
+        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() { return items.GetEnumerator(); }
 
         /// <summary>Opens the part as Documents.Open(file, false) does and places it with a copy of the matrix.</summary>
         public ComponentOccurrence Add(string file, Matrix position)
@@ -193,7 +205,7 @@ namespace Inventor
             counts.TryGetValue(name, out n);
             counts[name] = ++n;
             ComponentOccurrence o = new ComponentOccurrence(this, part.ComponentDefinition, name + ":" + n) { Transformation = position };
-            Add(o);
+            items.Add(o);
             return o;
         }
     }
@@ -212,7 +224,7 @@ namespace Inventor
 
         public void Suppress(bool skipDocumentSave) { Suppressed = true; }
         public void Unsuppress() { Suppressed = false; }
-        public void Delete() { owner.Remove(this); }
+        public void Delete() { owner.items.Remove(this); }
         public void SetTransformWithoutConstraints(Matrix matrix) { Transformation = matrix; }
 
         /// <summary>A work point of the part, placed in assembly coordinates.</summary>

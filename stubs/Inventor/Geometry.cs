@@ -14,7 +14,7 @@ namespace Inventor
 
     public class Vector
     {
-        public double X, Y, Z;
+        internal double X, Y, Z;
         internal Vector(double x, double y, double z) { X = x; Y = y; Z = z; }
     }
 
@@ -111,7 +111,11 @@ namespace Inventor
         public Point CreatePoint(double x, double y, double z) { return new Point(x, y, z); }
     }
 
-    public class ObjectCollection : System.Collections.Generic.List<object> { }
+    public class ObjectCollection
+    {
+        internal readonly System.Collections.Generic.List<object> items = new System.Collections.Generic.List<object>();
+        public void Add(object item) { items.Add(item); }
+    }
 
     public class TransientObjects
     {
@@ -149,31 +153,32 @@ namespace Inventor
     }
 
     /// <summary>Work features found by 1-based index or by name; a missing one throws.</summary>
-    public class WorkFeatures<T> : System.Collections.Generic.List<T> where T : class
+    public class WorkFeatures<T> where T : class
     {
+        internal readonly System.Collections.Generic.List<T> items = new System.Collections.Generic.List<T>();
         private readonly Func<T, string> name;
         internal WorkFeatures(Func<T, string> name) { this.name = name; }
-        public new T this[int index] { get { return base[index - 1]; } }
+        public T this[int index] { get { return items[index - 1]; } }
         public T this[string sName]
         {
             get
             {
-                T f = Find(x => name(x) == sName);
+                T f = items.Find(x => name(x) == sName);
                 if (f == null) throw new ArgumentException("No work feature named " + sName);
                 return f;
             }
         }
     }
 
-    public class WorkPoints : WorkFeatures<WorkPoint> { internal WorkPoints() : base(w => w.Name) { Add(new WorkPoint("Center Point", new Point(0, 0, 0))); } }
+    public class WorkPoints : WorkFeatures<WorkPoint> { internal WorkPoints() : base(w => w.Name) { items.Add(new WorkPoint("Center Point", new Point(0, 0, 0))); } }
 
     public class WorkAxes : WorkFeatures<WorkAxis>
     {
         internal WorkAxes() : base(w => w.Name)
         {
-            Add(new WorkAxis("X Axis", new Point(0, 0, 0), new Vector(1, 0, 0)));
-            Add(new WorkAxis("Y Axis", new Point(0, 0, 0), new Vector(0, 1, 0)));
-            Add(new WorkAxis("Z Axis", new Point(0, 0, 0), new Vector(0, 0, 1)));
+            items.Add(new WorkAxis("X Axis", new Point(0, 0, 0), new Vector(1, 0, 0)));
+            items.Add(new WorkAxis("Y Axis", new Point(0, 0, 0), new Vector(0, 1, 0)));
+            items.Add(new WorkAxis("Z Axis", new Point(0, 0, 0), new Vector(0, 0, 1)));
         }
     }
 }
