@@ -27,8 +27,8 @@ namespace Inventor
 
     public class Box
     {
-        public Point MinPoint { get; internal set; }
-        public Point MaxPoint { get; internal set; }
+        public Point MinPoint { get; private set; }
+        public Point MaxPoint { get; private set; }
         internal Box(Point min, Point max) { MinPoint = min; MaxPoint = max; }
         internal Box() : this(new Point(0, 0, 0), new Point(0, 0, 0)) { }
 

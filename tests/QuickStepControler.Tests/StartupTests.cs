@@ -22,11 +22,10 @@ namespace QuickStepControler.Tests
 
                 // A folder that is not there: the program says so in a message box, which is closed here.
                 World.Settings(typeof(Inventor.Application).Assembly.Location, w.Parts, w.Jobs, Path.Combine(w.Root, "nozip"));
-                string sError = null;
                 var closer = new Timer { Interval = 300 };
                 closer.Tick += (o, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) f.Close(); };
                 closer.Start();
-                sError = new clsQSsettings()._Initialize();
+                string sError = new clsQSsettings()._Initialize();
                 closer.Dispose();
                 Assert.Equal("The Path \\", sError);
 
