@@ -102,6 +102,7 @@ namespace QuickStepControler
 
         private void frmQuickSTEP_Shown(object sender, EventArgs e)
         {
+            if (sListJobs == null) return; // Mono ruft Shown auch nach Close() im Load
             this.LoadUserSettings();
             clsIVcont = new clsIVcontrol();
             

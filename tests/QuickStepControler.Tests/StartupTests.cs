@@ -21,13 +21,18 @@ namespace QuickStepControler.Tests
                 Assert.Equal("PinRotation", s._sUserPropName);
 
                 // A folder that is not there: the program says so in a message box, which is closed here.
-                World.Settings(typeof(Inventor.Application).Assembly.Location, w.Parts, w.Jobs, Path.Combine(w.Root, "nozip"));
+                World.Settings(typeof(Inventor.Application).Assembly.Location, w.Parts, Path.Combine(w.Root, "nojobs"), w.Zip);
                 var closer = new Timer { Interval = 300 };
                 closer.Tick += (o, e) => { foreach (Form f in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToList()) f.Close(); };
                 closer.Start();
                 string sError = new clsQSsettings()._Initialize();
-                closer.Dispose();
                 Assert.Equal("The Path \\", sError);
+
+                // The program started so: both messages, then it ends without going on in Shown.
+                var form = new frmQuickSTEP();
+                Application.Run(form);
+                closer.Dispose();
+                Assert.False(World.Get<Timer>(form, "timerJobs").Enabled);
 
                 string sCad = Path.Combine(w.Root, "Inventor.exe");
                 World.Settings(sCad, w.Parts, w.Jobs, w.Zip);
