@@ -181,7 +181,7 @@ namespace QuickStepControler
                 }
                 catch { }
 
-                
+                oPrt.Close(true);
 
               }
 
@@ -256,6 +256,7 @@ namespace QuickStepControler
                       }
                   }
                   vecfacyPoint = oAXis.Line.RootPoint;
+                  oPrt.Close(true);
 
               }
               catch 
@@ -331,8 +332,10 @@ namespace QuickStepControler
               // both in assembly coordinates via the proxy.
               oMoveCenterpoint = _oAssyDoc.ComponentDefinition.WorkPoints[1].Point.VectorTo(oPointPrx.Point);
 
-              // Passing false replaces only the translation, so any rotation built above is kept.
-              mtxTidentity.SetTranslation(oMoveCenterpoint, false);
+              // The move is applied after the rotation built above, so its pivot offset is kept.
+              Matrix mtxMove = _oApp.TransientGeometry.CreateMatrix();
+              mtxMove.SetTranslation(oMoveCenterpoint, false);
+              mtxTidentity.MultiplyBy(mtxMove);
 
               ComponentOccurrence oOccInserted = _oAssyDoc.ComponentDefinition.Occurrences.Add(filename, mtxTidentity);
 
@@ -453,7 +456,7 @@ namespace QuickStepControler
                 }
                 catch { }
 
-            
+            oPrt.Close(true);
 
             return iRet;
 
@@ -501,10 +504,10 @@ namespace QuickStepControler
 
                 AssemblyDocument oDoc = (AssemblyDocument)_oApp.ActiveDocument;
                 Vector vecLoc = _oApp.TransientGeometry.CreateVector(_dXallCarrierMin, 0.0, 0.0);
-                mtxTidentity.SetTranslation(vecLoc, false);
 
                  if(!bRot) // Freistanzteil X Achse ist um 
                         mtxTidentity.SetToRotation(System.Math.PI, _oApp.TransientGeometry.CreateVector(0, 0, 1), _oAssyDoc.ComponentDefinition.WorkPoints[1].Point); 
+                mtxTidentity.SetTranslation(vecLoc, false);
 
 
                 oOcc = _oAssyDoc.ComponentDefinition.Occurrences.Add(filename, mtxTidentity);
@@ -532,11 +535,11 @@ namespace QuickStepControler
             Matrix mtxTidentity2 = _oApp.TransientGeometry.CreateMatrix();
             mtxTidentity2.MultiplyBy(mtxTidentity);
 
-            mtxTidentity2.SetTranslation(vecLoc, false);
-
                 if(!bRot) // Freistanzteil X Achse ist um 
                        mtxTidentity2.SetToRotation(System.Math.PI,
                           _oApp.TransientGeometry.CreateVector(0, 0, 1), _oAssyDoc.ComponentDefinition.WorkPoints[1].Point); 
+
+            mtxTidentity2.SetTranslation(vecLoc, false);
 
 
                 oOcc = _oAssyDoc.ComponentDefinition.Occurrences.Add(filename, mtxTidentity2);
@@ -594,10 +597,10 @@ namespace QuickStepControler
              Matrix mtxTidentity2 = _oApp.TransientGeometry.CreateMatrix();
              mtxTidentity2.MultiplyBy(mtxTidentity);
 
-             mtxTidentity2.SetTranslation(vecLoc, false);
-
              if (bRot)
                  mtxTidentity2.SetToRotation(System.Math.PI, _oApp.TransientGeometry.CreateVector(0, 0, 1), _oAssyDoc.ComponentDefinition.WorkPoints[1].Point);
+
+             mtxTidentity2.SetTranslation(vecLoc, false);
 
 
              oOcc = _oAssyDoc.ComponentDefinition.Occurrences.Add(filename, mtxTidentity2);

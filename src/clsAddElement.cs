@@ -11,7 +11,7 @@ namespace QuickStepControler
         /// <summary>
         /// Places the part named by the ID attribute at the source occurrence's
         /// "Connection_Element" work point, then recurses into a nested addelement. Any failure is
-        /// swallowed and true is still returned.
+        /// swallowed and false is returned.
         /// </summary>
         internal bool _addElement(Inventor.Application oApp, AssemblyDocument oAssyDoc, Inventor.ComponentOccurrence oOccSource, XmlNode xElement, string sPrjPath)
         {
@@ -44,6 +44,7 @@ namespace QuickStepControler
                     // "rotation_z", so the part must carry an axis with exactly that name.
                     WorkAxis oAxis = oPartDoc.ComponentDefinition.WorkAxes[oRotationChk.sAxleName];
                     pRotCenter = oAxis.Line.RootPoint;
+                    oPartDoc.Close(true);
                 }
                 catch { }
                 // iNumAxle is 1 to 3 for x, y or z. An invalid axis leaves it at 0, and the
@@ -73,7 +74,9 @@ namespace QuickStepControler
 
                 // The rotation is applied first and the translation is set afterwards, so the
                 // rotated part is moved as a whole onto the connection point.
-                oMat.SetTranslation(oTrans, false);
+                Matrix oMove = oApp.TransientGeometry.CreateMatrix();
+                oMove.SetTranslation(oTrans, false);
+                oMat.MultiplyBy(oMove);
 
                 ComponentOccurrence oAddOcc = oAssyDoc.ComponentDefinition.Occurrences.Add(sFilwWithPath, oMat);
 
@@ -87,13 +90,13 @@ namespace QuickStepControler
                         clsAddElement oAddEle = new clsAddElement();
                         // Each nested addelement is placed relative to the occurrence just added,
                         // which allows chains of any depth.
-                        oAddEle._addElement(oApp, oAssyDoc, oAddOcc, xAddEle, sPrjPath);
+                        bAddElements = oAddEle._addElement(oApp, oAssyDoc, oAddOcc, xAddEle, sPrjPath);
                     }
                 }
                 catch { }
 
             }
-            catch { }
+            catch { bAddElements = false; }
             return bAddElements;
         }
         #endregion

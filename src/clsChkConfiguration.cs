@@ -138,9 +138,8 @@ namespace QuickStepControler
 
             if (sListMissing.Count > 0)
             {
-                // Only the lowercase ".xml" is replaced. A name like "order.XML" stays unchanged,
-                // and the report would overwrite the XML itself.
-                string sReportName = sXML.Replace(".xml", ".err");
+                // The extension is replaced whatever its case, so "order.XML" gets "order.err".
+                string sReportName = Path.ChangeExtension(sXML, ".err");
                 writeReprot(sReportName);
                 return false;
             }

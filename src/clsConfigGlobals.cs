@@ -297,9 +297,9 @@ namespace QuickStepControler
                 sEndPiceMaleEnd1 = xmlEndPiceMaleEnd1.Attributes["ID"].Value;
                 try
                 {
-                    // EmptySpace is optional and is parsed with the current culture, unlike
-                    // restbreite. A missing or unparsable value keeps the distance at 0.
-                    dEndPiceMaleEnd1Dist = Convert.ToDouble(xmlEndPiceMaleEnd1.Attributes["EmptySpace"].Value);
+                    // EmptySpace is optional and is parsed with en-US rules, like restbreite. A
+                    // missing or unparsable value keeps the distance at 0.
+                    dEndPiceMaleEnd1Dist = _getDoubleValue(xmlEndPiceMaleEnd1.Attributes["EmptySpace"].Value);
                 }
                 catch { }
                 Debug.Print("Endstück Stecker End 1 : " + sEndPiceMaleEnd1);
@@ -310,7 +310,7 @@ namespace QuickStepControler
                     sEndPiceMaleEnd2 = xmlEndPiceMaleEnd2.Attributes["ID"].Value;
                     try
                     {
-                        dEndPiceMaleEnd2Dist = Convert.ToDouble(xmlEndPiceMaleEnd2.Attributes["EmptySpace"].Value);
+                        dEndPiceMaleEnd2Dist = _getDoubleValue(xmlEndPiceMaleEnd2.Attributes["EmptySpace"].Value);
                     }
                     catch { }
                     Debug.Print("Endstück Stecker End 2 : " + sEndPiceMaleEnd2);
@@ -344,7 +344,7 @@ namespace QuickStepControler
                 sEndPiceFemaleEnd1 = xmlEndPiceFemaleEnd1.Attributes["ID"].Value;
                 try
                 {
-                    dEndPiceFemaleEnd1Dist = Convert.ToDouble(xmlEndPiceFemaleEnd1.Attributes["EmptySpace"].Value);
+                    dEndPiceFemaleEnd1Dist = _getDoubleValue(xmlEndPiceFemaleEnd1.Attributes["EmptySpace"].Value);
                 }
                 catch { }
                 Debug.Print("Endstück Buchse End 1 : " + sEndPiceFemaleEnd1);
@@ -355,7 +355,7 @@ namespace QuickStepControler
                     sEndPiceFemaleEnd2 = xmlEndPiceFemaleEnd2.Attributes["ID"].Value;
                     try
                     {
-                        dEndPiceFemaleEnd2Dist = Convert.ToDouble(xmlEndPiceFemaleEnd2.Attributes["EmptySpace"].Value);
+                        dEndPiceFemaleEnd2Dist = _getDoubleValue(xmlEndPiceFemaleEnd2.Attributes["EmptySpace"].Value);
                     }
                     catch { }
                     Debug.Print("Endstück Buchse End 2 : " + sEndPiceFemaleEnd2);

@@ -13,7 +13,7 @@ namespace QuickStepControler
         #region Methods
 
         /// <summary>
-        /// Always returns true: startInventor never reports failure.
+        /// Returns false when startInventor could not create Inventor.
         /// </summary>
         internal bool getInvenorApp(string sIVpath)
         {
@@ -27,11 +27,12 @@ namespace QuickStepControler
         {
             try
             {
-                // If creation fails, oIVapp stays null. waitForInventor then keeps catching the
-                // NullReferenceException, so the loop never ends.
+                // If creation fails, oIVapp stays null and the start is reported as failed.
                 oIVapp = Microsoft.VisualBasic.Interaction.CreateObject("Inventor.Application") as Inventor.Application;
             }
             catch { }
+            if (oIVapp == null)
+                return false;
             // Loops until Ready is true, pumping messages so the form stays responsive during
             // startup.
             for (bool bStarted = false; !bStarted; bStarted = waitForInventor())

@@ -64,6 +64,7 @@ namespace QuickStepControler
             sPathXML = sr.ReadLine();
             sPathZIP = sr.ReadLine();
             sUserPropName = sr.ReadLine();
+            sr.Close();
             // Mapped drive letters are turned into UNC paths. ConvertToUNC returns "" for
             // nonexistent paths, which then becomes "\\" and fails chkPath.
             sPathXML = ConvertToUNC(sPathXML);
@@ -77,8 +78,6 @@ namespace QuickStepControler
  
             if (!sPathZIP.EndsWith("\\"))
                 sPathZIP += "\\";
-            
-            sr.Close();
         }
 
         private bool chkPath(string sPathName)

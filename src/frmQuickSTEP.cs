@@ -91,6 +91,9 @@ namespace QuickStepControler
             FSW.Deleted += new FileSystemEventHandler(FSW_Deleted);
             FSWdel = new FileSystemWatcher(Path.GetFullPath(myQSsettings._sPathXML), "*.err");
             FSWdel.Deleted += new FileSystemEventHandler(FSWdel_Deleted);
+            // Die Ereignisse laufen im UI-Thread, wie Timer und Job, die dieselbe Liste nutzen
+            FSW.SynchronizingObject = this;
+            FSWdel.SynchronizingObject = this;
 
             FSW.EnableRaisingEvents = true;
             FSWdel.EnableRaisingEvents = true;
@@ -145,7 +148,7 @@ namespace QuickStepControler
             {
                 // A job whose matching .err file exists is held back; it is queued again only when
                 // that .err file is deleted (see FSWdel_Deleted).
-                if (!System.IO.File.Exists(myQSsettings._sPathXML + e.Name.Replace(".xml", ".err")))
+                if (!System.IO.File.Exists(myQSsettings._sPathXML + Path.ChangeExtension(e.Name, ".err")))
                     sListJobs.Add(e.Name);
             }
         }//FSW_Created
@@ -190,7 +193,7 @@ namespace QuickStepControler
                 Debug.Print(xmlFiles[i].Name);
                 if (!sListJobs.Contains(xmlFiles[i].Name))
                 {
-                    if (!System.IO.File.Exists(myQSsettings._sPathXML + xmlFiles[i].Name.Replace(".xml", ".err")))
+                    if (!System.IO.File.Exists(myQSsettings._sPathXML + Path.ChangeExtension(xmlFiles[i].Name, ".err")))
                         sListJobs.Add(xmlFiles[i].Name);
                 }
             }
@@ -222,6 +225,10 @@ namespace QuickStepControler
                     // The failed job is queued again unless an .err file now exists beside it.
                     sListJobs.Clear();
                     fillListAtStart();
+                    if (_oApp != null)
+                        _oApp.SilentOperation = false;
+                    bJobAtWork = false;
+                    btnStop.Visible = true;
                 }
             }
 
@@ -358,8 +365,8 @@ namespace QuickStepControler
                 }
 
                 // Silent operation suppresses Inventor dialogs while the models are built and
-                // exported, and it is switched off again after both sides. An exception between
-                // these two points leaves it on.
+                // exported, and it is switched off again after both sides (or by the timer's
+                // catch after an exception).
                 _oApp.SilentOperation = true;
                 lblNumJobs.Text = sListJobs.Count.ToString();
 

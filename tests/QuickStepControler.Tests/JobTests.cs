@@ -59,6 +59,42 @@ namespace QuickStepControler.Tests
         }
 
         [Fact]
+        public void UnilinkJobWithATwoFrameBodyPutsTheSecondEndPiecesBesideTheFirst()
+        {
+            using (var w = new World())
+            {
+                w.Part("B1", "box 0 0 0 0.4 1 0.5", "property Catalog_Shortdescription ABC-25");
+                w.Job("two.xml", World.UniEnds + "<endstueckbuchsenseitestart ID=\"E3\"/><endstueckbuchsenseiteend ID=\"E4\"/>"
+                    + "<traegerbuchsenseite ID=\"C1\"/>", "bestelltsteckerseite", "0");
+                World.Tick(w.Form());
+
+                // The carrier spans X -1 to 1; the second start and end pieces sit 3 to each side of it, raised by 1.8.
+                string[] female = w.ZipEntries("K1.zip")["F1.stp"];
+                Assert.Equal(new[] { 2.6, 1.8, -0.5, 3, 2.8, 0 }, Box(female, "E3:2"));
+                Assert.Equal(new[] { -3, 0.8, -0.5, -2.6, 1.8, 0 }, Box(female, "E4:2"));
+            }
+        }
+
+        [Fact]
+        public void AFailedJobIsTakenUpAgainOnTheNextTick()
+        {
+            using (var w = new World())
+            {
+                w.Job("again.xml", World.UniEnds + "<traegersteckerseite ID=\"C1\"/>", "bestelltbuchseseite", "0");
+                frmQuickSTEP f = w.Form();
+                // The ZIP folder goes away after the start (a share that is down), so saving the ZIP fails.
+                Directory.Delete(w.Zip);
+                World.Tick(f);
+                Assert.Equal(new[] { "again.xml" }, World.Queue(f));
+                Assert.True(World.Get<Button>(f, "btnStop").Visible);
+
+                Directory.CreateDirectory(w.Zip);
+                World.Tick(f);
+                Assert.Equal(new[] { "M1.stp" }, w.ZipEntries("K1.zip").Keys);
+            }
+        }
+
+        [Fact]
         public void DirectJobUsesFramesInsteadOfEndPieces()
         {
             using (var w = new World())

@@ -25,11 +25,18 @@ namespace QuickStepControler.Tests
                 Assert.Equal(0, c._dRest);
                 Assert.False(c._b2ndRow);
 
+                // Numbers have a decimal point, also where the machine writes a decimal comma.
+                var culture = System.Threading.Thread.CurrentThread.CurrentCulture;
+                System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
                 c = new clsConfigGlobals();
-                c._getNameAndFormat(w.Job("opt.xml", World.UniEnds + "<endstuecksteckerseiteend ID=\"E5\" EmptySpace=\"7\"/>"
-                    + "<traegersteckerseitemodul2 ID=\"C1\"/><restbreite ID=\"12.5\"/>"));
+                try
+                {
+                    c._getNameAndFormat(w.Job("opt.xml", World.UniEnds + "<endstuecksteckerseiteend ID=\"E5\" EmptySpace=\"7.5\"/>"
+                        + "<traegersteckerseitemodul2 ID=\"C1\"/><restbreite ID=\"12.5\"/>"));
+                }
+                finally { System.Threading.Thread.CurrentThread.CurrentCulture = culture; }
                 Assert.Equal("E5", c._sEndPiceMaleEnd2);
-                Assert.Equal(7, c._dEndPiceMaleEnd2Dist);
+                Assert.Equal(7.5, c._dEndPiceMaleEnd2Dist);
                 Assert.Equal(12.5, c._dRest);
                 Assert.True(c._b2ndRow);
 
@@ -73,7 +80,7 @@ namespace QuickStepControler.Tests
             using (var w = new World())
             {
                 string xml = w.Job("lay.xml", "<traegerbuchsenseite ID=\"C1\" rotation_y=\"180\"><kontakte ID=\"PIN\"/><kontakte ID=\"PIN\"/></traegerbuchsenseite>"
-                    + "<traegerbuchsenseite ID=\"C2\"><kontakte ID=\"0\"/><kontakte ID=\"PIN\" rotation_z=\"90\"><addelement ID=\"ADD\"/></kontakte></traegerbuchsenseite>");
+                    + "<traegerbuchsenseite ID=\"C2\"><kontakte ID=\"0\"/><kontakte ID=\"PIN\" rotation_x=\"90\"><addelement ID=\"PIN\" rotation_x=\"90\"/></kontakte></traegerbuchsenseite>");
                 var app = new Inventor.Application();
                 var asm = (AssemblyDocument)app.Documents.Add(DocumentTypeEnum.kAssemblyDocumentObject, "", false);
                 var layout = new clsAddCarrierAndPins();
@@ -83,12 +90,15 @@ namespace QuickStepControler.Tests
                 Func<string, double[]> box = n => new[] { occ[n].MinPoint.X, occ[n].MinPoint.Y, occ[n].MinPoint.Z, occ[n].MaxPoint.X, occ[n].MaxPoint.Y, occ[n].MaxPoint.Z }
                     .Select(d => Math.Round(d, 4) + 0.0).ToArray();
                 // C2 is replaced by its MotherSubstitute C1 and placed after the first carrier; its pin "0" is skipped.
-                Assert.Equal(new[] { "C1:1", "PIN:1", "PIN:2", "C1:2", "PIN:3", "ADD:1" }, occ.Keys);
+                Assert.Equal(new[] { "C1:1", "PIN:1", "PIN:2", "C1:2", "PIN:3", "PIN:4" }, occ.Keys);
                 Assert.Equal(new[] { 0, 0, -0.5, 2, 1, 0 }, box("C1:1"));
                 Assert.Equal(new[] { 2.0, 0, 0, 4, 1, 0.5 }, box("C1:2"));
                 // Pins of the turned carrier sit on P01_Rotated / P02_Rotated; the second one is turned by PinRotation (90 about Z).
                 Assert.Equal(new[] { 0.3, 0.3, -0.5, 0.5, 0.7, 1.5 }, box("PIN:1"));
                 Assert.Equal(new[] { 1.2, 0.4, -0.5, 1.6, 0.6, 1.5 }, box("PIN:2"));
+                // Turned about their own axis through (0, 0, 1): the pin on P02 of C1:2, the added part on the pin's Connection_Element.
+                Assert.Equal(new[] { 3.4, -0.5, 1.3, 3.6, 1.5, 1.7 }, box("PIN:3"));
+                Assert.Equal(new[] { 3.4, -1.5, 2.3, 3.6, 0.5, 2.7 }, box("PIN:4"));
             }
         }
 
@@ -108,6 +118,11 @@ namespace QuickStepControler.Tests
                 Assert.False(check.chkParts(null, bad, w.Parts + "\\"));
                 Assert.Equal(new[] { "NOWALL", "NOCARRIER", "NOADD" }.Select(n => "MISSING FILE: " + w.Parts + "\\" + n + ".ipt"),
                              File.ReadAllLines(Path.ChangeExtension(bad, ".err")));
+
+                string upper = w.Job("UP.XML", body);
+                Assert.False(new clsChkConfiguration().chkParts(null, upper, w.Parts + "\\"));
+                Assert.True(File.Exists(Path.Combine(w.Jobs, "UP.err")));
+                Assert.StartsWith("<daten>", File.ReadAllText(upper));
 
                 File.WriteAllText(Path.Combine(w.Jobs, "broken.xml"), "<daten/>");
                 Assert.False(new clsChkConfiguration().chkParts(null, Path.Combine(w.Jobs, "broken.xml"), w.Parts + "\\"));

@@ -33,6 +33,9 @@ namespace QuickStepControler.Tests
                 File.WriteAllText(Path.Combine(w.Jobs, "gone.err"), "");
                 w.Job("held.xml", "");
                 w.Job("new.xml", "");
+                // The watchers' events wait for the form's thread, which also runs the timer and the job.
+                System.Threading.Thread.Sleep(2000);
+                Assert.Empty(World.Queue(f));
                 Assert.True(World.Until(() => World.Queue(f).Contains("new.xml")));
                 Assert.DoesNotContain("held.xml", World.Queue(f));
 
