@@ -20,7 +20,7 @@ namespace QuickStepControler
             string sFileName = xElement.Attributes["ID"].Value.ToString();
             // sPrjPath must already end with a separator, since the name and ".ipt" are appended
             // directly.
-            string sFilwWithPath = sPrjPath + sFileName + ".ipt";
+            string sFileWithPath = sPrjPath + sFileName + ".ipt";
 
             Matrix oMat = oAssyCompDef.Application.TransientGeometry.CreateMatrix();
             double dRotationAngle = 0;
@@ -39,7 +39,7 @@ namespace QuickStepControler
                 Matrix oRotMat;
                 try
                 {
-                    PartDocument oPartDoc = (PartDocument)oApp.Documents.Open(sFilwWithPath, false);
+                    PartDocument oPartDoc = (PartDocument)oApp.Documents.Open(sFileWithPath, false);
                     // The work axis is looked up by the full attribute name, for example
                     // "rotation_z", so the part must carry an axis with exactly that name.
                     WorkAxis oAxis = oPartDoc.ComponentDefinition.WorkAxes[oRotationChk.sAxleName];
@@ -78,7 +78,7 @@ namespace QuickStepControler
                 oMove.SetTranslation(oTrans, false);
                 oMat.MultiplyBy(oMove);
 
-                ComponentOccurrence oAddOcc = oAssyDoc.ComponentDefinition.Occurrences.Add(sFilwWithPath, oMat);
+                ComponentOccurrence oAddOcc = oAssyDoc.ComponentDefinition.Occurrences.Add(sFileWithPath, oMat);
 
 
                 XmlNode xAddEle = null;

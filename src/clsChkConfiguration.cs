@@ -68,9 +68,9 @@ namespace QuickStepControler
                     try
                     {
                         XmlNode xEle = xMaleKontakt.SelectSingleNode("addelement");
-                        // When there is no addelement, xEle is null and chkAddinionalElements
+                        // When there is no addelement, xEle is null and chkAdditionalElements
                         // throws, which the catch turns into "nothing to add".
-                        chkAddinionalElements(xEle);
+                        chkAdditionalElements(xEle);
                     }
                     catch { }
                 }
@@ -87,7 +87,7 @@ namespace QuickStepControler
                     try
                     {
                         XmlNode xEle = xMaleKontakt.SelectSingleNode("addelement");
-                        chkAddinionalElements(xEle);
+                        chkAdditionalElements(xEle);
                     }
                     catch { }
                 }
@@ -105,7 +105,7 @@ namespace QuickStepControler
                     try
                     {
                         XmlNode xEle = xFemaleKontakt.SelectSingleNode("addelement");
-                        chkAddinionalElements(xEle);
+                        chkAdditionalElements(xEle);
                     }
                     catch { }
                 }
@@ -124,7 +124,7 @@ namespace QuickStepControler
                     try
                     {
                         XmlNode xEle = xFemaleKontakt.SelectSingleNode("addelement");
-                        chkAddinionalElements(xEle);
+                        chkAdditionalElements(xEle);
                     }
                     catch { }
                 }
@@ -140,7 +140,7 @@ namespace QuickStepControler
             {
                 // The extension is replaced whatever its case, so "order.XML" gets "order.err".
                 string sReportName = Path.ChangeExtension(sXML, ".err");
-                writeReprot(sReportName);
+                writeReport(sReportName);
                 return false;
             }
 
@@ -151,14 +151,14 @@ namespace QuickStepControler
         /// Recurses down nested addelement nodes. The recursion ends when SelectSingleNode returns
         /// null and the attribute access throws, which the caller's catch absorbs.
         /// </summary>
-        private void chkAddinionalElements(XmlNode xAdd)
+        private void chkAdditionalElements(XmlNode xAdd)
         {
             string sEleFile = xAdd.Attributes["ID"].Value;
             sListParts.Add(sEleFile);
             try
             {
                 XmlNode xEle = xAdd.SelectSingleNode("addelement");
-                chkAddinionalElements(xEle);
+                chkAdditionalElements(xEle);
             }
             catch { }
 
@@ -186,7 +186,7 @@ namespace QuickStepControler
 
         }
 
-        private void writeReprot(string sRepName)
+        private void writeReport(string sRepName)
         {
             // Uses the system ANSI code page, overwriting any earlier report.
             StreamWriter oWrite = new StreamWriter(sRepName, false, System.Text.Encoding.Default);

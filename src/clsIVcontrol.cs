@@ -15,7 +15,7 @@ namespace QuickStepControler
         /// <summary>
         /// Returns false when startInventor could not create Inventor.
         /// </summary>
-        internal bool getInvenorApp(string sIVpath)
+        internal bool getInventorApp(string sIVpath)
         {
             if (!startInventor(sIVpath))
                 return false;

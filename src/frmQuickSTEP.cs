@@ -270,7 +270,7 @@ namespace QuickStepControler
                 lblStatus.Text = "Inventor startet...";
                 this.Refresh();
                 // Sonst noch kein Inventor-Exemplar gestartet, jetzt starten.
-                if (!clsIVcont.getInvenorApp(myQSsettings._sCAD))
+                if (!clsIVcont.getInventorApp(myQSsettings._sCAD))
                 {
                     MessageBox.Show("Inventor Start failed - restart QuickStep Controller", "Error", MessageBoxButtons.OK, MessageBoxIcon.Stop);
                     return;
