@@ -57,17 +57,17 @@ namespace QuickStepControler
 
             // Both module rows on each side are walked the same way: first the carrier, then each
             // contact, then the contact's addelement chain.
-            foreach (XmlNode xMale in xDoc.SelectNodes("/daten/traegerbuchsenseite"))
+            foreach (XmlNode xFemale in xDoc.SelectNodes("/daten/traegerbuchsenseite"))
             {
-                string sMaleFile = xMale.Attributes["ID"].Value;
-                sListParts.Add(sMaleFile);
-                foreach (XmlNode xMaleKontakt in xMale.SelectNodes("kontakte"))
+                string sFemaleFile = xFemale.Attributes["ID"].Value;
+                sListParts.Add(sFemaleFile);
+                foreach (XmlNode xFemaleKontakt in xFemale.SelectNodes("kontakte"))
                 {
-                    string sMaleKontaktFile = xMaleKontakt.Attributes["ID"].Value;
-                    sListParts.Add(sMaleKontaktFile);
+                    string sFemaleKontaktFile = xFemaleKontakt.Attributes["ID"].Value;
+                    sListParts.Add(sFemaleKontaktFile);
                     try
                     {
-                        XmlNode xEle = xMaleKontakt.SelectSingleNode("addelement");
+                        XmlNode xEle = xFemaleKontakt.SelectSingleNode("addelement");
                         // When there is no addelement, xEle is null and chkAdditionalElements
                         // throws, which the catch turns into "nothing to add".
                         chkAdditionalElements(xEle);
@@ -76,7 +76,24 @@ namespace QuickStepControler
                 }
             }
 
-            foreach (XmlNode xMale in xDoc.SelectNodes("/daten/traegerbuchsenseitemodul2"))
+            foreach (XmlNode xFemale in xDoc.SelectNodes("/daten/traegerbuchsenseitemodul2"))
+            {
+                string sFemaleFile = xFemale.Attributes["ID"].Value;
+                sListParts.Add(sFemaleFile);
+                foreach (XmlNode xFemaleKontakt in xFemale.SelectNodes("kontakte"))
+                {
+                    string sFemaleKontaktFile = xFemaleKontakt.Attributes["ID"].Value;
+                    sListParts.Add(sFemaleKontaktFile);
+                    try
+                    {
+                        XmlNode xEle = xFemaleKontakt.SelectSingleNode("addelement");
+                        chkAdditionalElements(xEle);
+                    }
+                    catch { }
+                }
+            }
+
+            foreach (XmlNode xMale in xDoc.SelectNodes("/daten/traegersteckerseite"))
             {
                 string sMaleFile = xMale.Attributes["ID"].Value;
                 sListParts.Add(sMaleFile);
@@ -84,6 +101,7 @@ namespace QuickStepControler
                 {
                     string sMaleKontaktFile = xMaleKontakt.Attributes["ID"].Value;
                     sListParts.Add(sMaleKontaktFile);
+
                     try
                     {
                         XmlNode xEle = xMaleKontakt.SelectSingleNode("addelement");
@@ -91,39 +109,21 @@ namespace QuickStepControler
                     }
                     catch { }
                 }
-            }
-
-            foreach (XmlNode xFemale in xDoc.SelectNodes("/daten/traegersteckerseite"))
-            {
-                string sFemaleFile = xFemale.Attributes["ID"].Value;
-                sListParts.Add(sFemaleFile);
-                foreach (XmlNode xFemaleKontakt in xFemale.SelectNodes("kontakte"))
-                {
-                    string sFemaleKontaktFile = xFemaleKontakt.Attributes["ID"].Value;
-                    sListParts.Add(sFemaleKontaktFile);
-
-                    try
-                    {
-                        XmlNode xEle = xFemaleKontakt.SelectSingleNode("addelement");
-                        chkAdditionalElements(xEle);
-                    }
-                    catch { }
-                }
 
             }
 
-            foreach (XmlNode xFemale in xDoc.SelectNodes("/daten/traegersteckerseitemodul2"))
+            foreach (XmlNode xMale in xDoc.SelectNodes("/daten/traegersteckerseitemodul2"))
             {
-                string sFemaleFile = xFemale.Attributes["ID"].Value;
-                sListParts.Add(sFemaleFile);
-                foreach (XmlNode xFemaleKontakt in xFemale.SelectNodes("kontakte"))
+                string sMaleFile = xMale.Attributes["ID"].Value;
+                sListParts.Add(sMaleFile);
+                foreach (XmlNode xMaleKontakt in xMale.SelectNodes("kontakte"))
                 {
-                    string sFemaleKontaktFile = xFemaleKontakt.Attributes["ID"].Value;
-                    sListParts.Add(sFemaleKontaktFile);
+                    string sMaleKontaktFile = xMaleKontakt.Attributes["ID"].Value;
+                    sListParts.Add(sMaleKontaktFile);
 
                     try
                     {
-                        XmlNode xEle = xFemaleKontakt.SelectSingleNode("addelement");
+                        XmlNode xEle = xMaleKontakt.SelectSingleNode("addelement");
                         chkAdditionalElements(xEle);
                     }
                     catch { }
