@@ -754,7 +754,7 @@ namespace QuickStepControler
         /// <summary>
         /// Sets an absolute position at X dXm, Y -1.8, replacing the current translation.
         /// </summary>
-        internal void _moveX_2(ComponentOccurrence oO, double dXm)
+        internal void _moveToX(ComponentOccurrence oO, double dXm)
         {
             Vector vecloc = _oApp.TransientGeometry.CreateVector(dXm, -1.8, 0.0);
 

@@ -278,14 +278,14 @@ namespace QuickStepControler
                 _oApp = clsIVcont._oIVapp;
                 // The width is saved before re-parenting and restored after moving Inventor to the
                 // form's position.
-                int iO_apwidth = _oApp.Width;
+                int iAppWidth = _oApp.Width;
                 // Makes Inventor the owner window of this form (GWL_HWNDPARENT = -8), so the form
                 // stays above the Inventor frame.
                 if (Environment.OSVersion.Platform == PlatformID.Win32NT)
                     SetWindowLong(this.Handle, GWL_HWNDPARENT, _oApp.MainFrameHWND);
                 _oApp.Left = this.Left;
                 _oApp.Top = this.Top;
-                _oApp.Width = iO_apwidth;
+                _oApp.Width = iAppWidth;
 
                 // damit es passt...
                 sProjectPath = _oApp.FileLocations.Workspace + "\\";
@@ -490,11 +490,11 @@ namespace QuickStepControler
                 // placed. The shared part file is edited on disk: THK receives dRestCarrier / 10,
                 // for example 25 gives 2.5. If Inventor's internal unit is cm, this suggests the
                 // job value is in mm.
-                PartDocument oRestart = (PartDocument)_oApp.Documents.Open(myQSsettings._sCadFilePath + "10042503.ipt", false);
-                oRestart.ComponentDefinition.Parameters.UserParameters["THK"].Value = dRestCarrier / 10;
-                oRestart.Update();
-                oRestart.Save();
-                oRestart.Close(true);
+                PartDocument oRestCarrier = (PartDocument)_oApp.Documents.Open(myQSsettings._sCadFilePath + "10042503.ipt", false);
+                oRestCarrier.ComponentDefinition.Parameters.UserParameters["THK"].Value = dRestCarrier / 10;
+                oRestCarrier.Update();
+                oRestCarrier.Save();
+                oRestCarrier.Close(true);
                 clsAddCarrier.addCarrier("10042503", 0.0);
             }
             //Prüfen ob Unilink oder direkt
@@ -502,8 +502,8 @@ namespace QuickStepControler
             {//uni
 
                 //##<add v9.1
-                ComponentOccurrence oOccuincCarrierEnd = null;
-                ComponentOccurrence oOccuincPin = null;
+                ComponentOccurrence oOccStartPice = null;
+                ComponentOccurrence oOccEndPice = null;
                 double dEndPiceMinX = 0;
                 bool bNewCarrierAdded = true;
                 //leeres Endstück f. Rest-Trager anlegen
@@ -521,8 +521,8 @@ namespace QuickStepControler
                 // X correction when there is no second row and a frame count of 2.
                 dEndPiceMinX = oAssyDoc.ComponentDefinition.RangeBox.MinPoint.X;
 
-                oOccuincCarrierEnd = clsAddCarrier._addStartPice(sEndPiceFemaleEnd1, clsCfgGlobals.xmlEndPiceFemaleEnd1, true);
-                oOccuincPin = clsAddCarrier._addEndPice(sEndPiceFemaleStart1, clsCfgGlobals.xmlEndPiceFemaleStart1, true);
+                oOccStartPice = clsAddCarrier._addStartPice(sEndPiceFemaleEnd1, clsCfgGlobals.xmlEndPiceFemaleEnd1, true);
+                oOccEndPice = clsAddCarrier._addEndPice(sEndPiceFemaleStart1, clsCfgGlobals.xmlEndPiceFemaleStart1, true);
                 //##>add 9.1
 
                 if (clsAddCarrier.iNumCarrier > 0)
@@ -551,11 +551,11 @@ namespace QuickStepControler
                     //Restcarrier überarbeiten wenn noetig
                     if (dRestCarrier > 0 && clsAddCarrier2.iNumCarrier > 0)
                     {
-                        PartDocument oRestart = (PartDocument)_oApp.Documents.Open(myQSsettings._sCadFilePath + "10042503.ipt", false);
-                        oRestart.ComponentDefinition.Parameters.UserParameters["THK"].Value = dRestCarrier / 10;
-                        oRestart.Update();
-                        oRestart.Save();
-                        oRestart.Close(true);
+                        PartDocument oRestCarrier = (PartDocument)_oApp.Documents.Open(myQSsettings._sCadFilePath + "10042503.ipt", false);
+                        oRestCarrier.ComponentDefinition.Parameters.UserParameters["THK"].Value = dRestCarrier / 10;
+                        oRestCarrier.Update();
+                        oRestCarrier.Save();
+                        oRestCarrier.Close(true);
                         clsAddCarrier2.addCarrier("10042503", 0.0);
                     }
 
@@ -590,7 +590,7 @@ namespace QuickStepControler
                     int iFrameCnt = clsAddCarrier._chkFrame(clsCfgGlobals._sBodyMale, false);
                     if (iFrameCnt == 2)
                     {
-                        clsAddCarrier._moveAllInY(-(18), clsCfgGlobals._sBodyMale);
+                        clsAddCarrier._moveAllInY(-18, clsCfgGlobals._sBodyMale);
                         if (dEndPiceMinX == 0)
                             dEndPiceMinX = clsCfgGlobals._dEndPiceFemaleEnd2Dist / 20;
 
@@ -603,19 +603,19 @@ namespace QuickStepControler
                         // both are then moved twice that amount. The male branch passes the
                         // opposite signs to the add calls with the flag set to false, so the two
                         // sides are not symmetric copies.
-                        ComponentOccurrence oOccurincPiceTemp = clsAddCarrier._addStartPice(sEndPiceFemaleStart2, clsCfgGlobals.xmlEndPiceFemaleStart2, (-dXCorrection), true);
-                        ComponentOccurrence oOccurincPiceTemp2 = clsAddCarrier._addEndPice(sEndPiceFemaleEnd2, clsCfgGlobals.xmlEndPiceFemaleEnd2, dXCorrection, true);
+                        ComponentOccurrence oOccStartPice2 = clsAddCarrier._addStartPice(sEndPiceFemaleStart2, clsCfgGlobals.xmlEndPiceFemaleStart2, (-dXCorrection), true);
+                        ComponentOccurrence oOccEndPice2 = clsAddCarrier._addEndPice(sEndPiceFemaleEnd2, clsCfgGlobals.xmlEndPiceFemaleEnd2, dXCorrection, true);
 
-                        if (oOccurincPiceTemp != null)
-                            clsAddCarrier._moveX(oOccurincPiceTemp, (-dXCorrection) * 2);
-                        if (oOccurincPiceTemp2 != null)
-                            clsAddCarrier._moveX(oOccurincPiceTemp2, dXCorrection * 2);
+                        if (oOccStartPice2 != null)
+                            clsAddCarrier._moveX(oOccStartPice2, (-dXCorrection) * 2);
+                        if (oOccEndPice2 != null)
+                            clsAddCarrier._moveX(oOccEndPice2, dXCorrection * 2);
 
                         //####Position-Correction für Trennstelle
-                        if (oOccuincCarrierEnd != null)
-                            clsAddCarrier._moveX_2(oOccuincCarrierEnd, (-dXCorrection));
-                        if (oOccuincPin != null)
-                            clsAddCarrier._moveX_2(oOccuincPin, dXCorrection);
+                        if (oOccStartPice != null)
+                            clsAddCarrier._moveToX(oOccStartPice, (-dXCorrection));
+                        if (oOccEndPice != null)
+                            clsAddCarrier._moveToX(oOccEndPice, dXCorrection);
 
                     }//if add
                 }
@@ -645,11 +645,11 @@ namespace QuickStepControler
                     //Restcarrier überarbeiten wenn noetig
                     if (dRestCarrier > 0 && clsAddCarrier2.iNumCarrier > 0)
                     {
-                        PartDocument oRestart = (PartDocument)_oApp.Documents.Open(myQSsettings._sCadFilePath + "10042503.ipt", false);
-                        oRestart.ComponentDefinition.Parameters.UserParameters["THK"].Value = dRestCarrier / 10;
-                        oRestart.Update();
-                        oRestart.Save();
-                        oRestart.Close(true);
+                        PartDocument oRestCarrier = (PartDocument)_oApp.Documents.Open(myQSsettings._sCadFilePath + "10042503.ipt", false);
+                        oRestCarrier.ComponentDefinition.Parameters.UserParameters["THK"].Value = dRestCarrier / 10;
+                        oRestCarrier.Update();
+                        oRestCarrier.Save();
+                        oRestCarrier.Close(true);
                         clsAddCarrier2.addCarrier("10042503", 0.0);
                     }
 
@@ -680,12 +680,12 @@ namespace QuickStepControler
             catch { }
 
             //temporäre Komponente wieder löschen
-            for (int _iTempConstraintCnt = oAssyDoc.ComponentDefinition.Occurrences.Count;
-                                 _iTempConstraintCnt > 0; _iTempConstraintCnt--)
+            for (int iOcc = oAssyDoc.ComponentDefinition.Occurrences.Count;
+                                 iOcc > 0; iOcc--)
             {
-                if (oAssyDoc.ComponentDefinition.Occurrences[_iTempConstraintCnt].Name == "000:1")
+                if (oAssyDoc.ComponentDefinition.Occurrences[iOcc].Name == "000:1")
                 {
-                    oAssyDoc.ComponentDefinition.Occurrences[_iTempConstraintCnt].Delete();
+                    oAssyDoc.ComponentDefinition.Occurrences[iOcc].Delete();
                     break;
                 }
             }//for
@@ -722,11 +722,11 @@ namespace QuickStepControler
             //Sonst vorhandenen Trager veraendern
             if (dRestCarrier > 0 && clsAddCarrier.iNumCarrier > 0)
             {
-                PartDocument oRestart = (PartDocument)_oApp.Documents.Open(myQSsettings._sCadFilePath + "10042503.ipt", false);
-                oRestart.ComponentDefinition.Parameters.UserParameters["THK"].Value = dRestCarrier / 10;
-                oRestart.Update();
-                oRestart.Save();
-                oRestart.Close(true);
+                PartDocument oRestCarrier = (PartDocument)_oApp.Documents.Open(myQSsettings._sCadFilePath + "10042503.ipt", false);
+                oRestCarrier.ComponentDefinition.Parameters.UserParameters["THK"].Value = dRestCarrier / 10;
+                oRestCarrier.Update();
+                oRestCarrier.Save();
+                oRestCarrier.Close(true);
                 clsAddCarrier.addCarrier("10042503", 0.0);
             }
             //Prüfen ob Unilink oder direkt
@@ -734,8 +734,8 @@ namespace QuickStepControler
             {//uni
 
                 //##<add v9.1
-                ComponentOccurrence oOccuincCarrierEnd = null;
-                ComponentOccurrence oOccuincPin = null;
+                ComponentOccurrence oOccStartPice = null;
+                ComponentOccurrence oOccEndPice = null;
 
                 double dEndPiceMinX = 0;
                 bool bNewCarrierAdded = true;
@@ -751,8 +751,8 @@ namespace QuickStepControler
 
                 dEndPiceMinX = oAssyDoc.ComponentDefinition.RangeBox.MinPoint.X;
 
-                oOccuincCarrierEnd = clsAddCarrier._addStartPice(sEndPiceMaleStart1, clsCfgGlobals.xmlEndPiceMaleStart1, true);
-                oOccuincPin = clsAddCarrier._addEndPice(sEndPiceMaleEnd1, clsCfgGlobals.xmlEndPiceMaleEnd1, true);
+                oOccStartPice = clsAddCarrier._addStartPice(sEndPiceMaleStart1, clsCfgGlobals.xmlEndPiceMaleStart1, true);
+                oOccEndPice = clsAddCarrier._addEndPice(sEndPiceMaleEnd1, clsCfgGlobals.xmlEndPiceMaleEnd1, true);
 
                 //##>add 9.1
 
@@ -778,11 +778,11 @@ namespace QuickStepControler
                     //Restcarrier überarbeiten wenn noetig
                     if (dRestCarrier > 0 && clsAddCarrier2.iNumCarrier > 0)
                     {
-                        PartDocument oRestart = (PartDocument)_oApp.Documents.Open(myQSsettings._sCadFilePath + "10042503.ipt", false);
-                        oRestart.ComponentDefinition.Parameters.UserParameters["THK"].Value = dRestCarrier / 10;
-                        oRestart.Update();
-                        oRestart.Save();
-                        oRestart.Close(true);
+                        PartDocument oRestCarrier = (PartDocument)_oApp.Documents.Open(myQSsettings._sCadFilePath + "10042503.ipt", false);
+                        oRestCarrier.ComponentDefinition.Parameters.UserParameters["THK"].Value = dRestCarrier / 10;
+                        oRestCarrier.Update();
+                        oRestCarrier.Save();
+                        oRestCarrier.Close(true);
                         clsAddCarrier2.addCarrier("10042503", 0.0);
                     }
 
@@ -817,7 +817,7 @@ namespace QuickStepControler
                     int iFrameCnt = clsAddCarrier._chkFrame(clsCfgGlobals._sBodyMale, false);
                     if (iFrameCnt == 2)
                     {
-                        clsAddCarrier._moveAllInY(-(18), clsCfgGlobals._sBodyMale);
+                        clsAddCarrier._moveAllInY(-18, clsCfgGlobals._sBodyMale);
                         if (dEndPiceMinX == 0)
                             dEndPiceMinX = clsCfgGlobals._dEndPiceMaleEnd2Dist / 20;
                            
@@ -826,19 +826,19 @@ namespace QuickStepControler
                         else
                             dXCorrection = dEndPiceMinX;
 
-                        ComponentOccurrence oOccurincPiceTemp = clsAddCarrier._addStartPice(sEndPiceMaleStart2, clsCfgGlobals.xmlEndPiceMaleStart2, dXCorrection, false);
-                        ComponentOccurrence oOccurincPiceTemp2 =  clsAddCarrier._addEndPice(sEndPiceMaleEnd2, clsCfgGlobals.xmlEndPiceMaleEnd2, (-dXCorrection), false);
+                        ComponentOccurrence oOccStartPice2 = clsAddCarrier._addStartPice(sEndPiceMaleStart2, clsCfgGlobals.xmlEndPiceMaleStart2, dXCorrection, false);
+                        ComponentOccurrence oOccEndPice2 =  clsAddCarrier._addEndPice(sEndPiceMaleEnd2, clsCfgGlobals.xmlEndPiceMaleEnd2, (-dXCorrection), false);
 
-                        if (oOccurincPiceTemp != null)
-                            clsAddCarrier._moveX(oOccurincPiceTemp, (-dXCorrection) * 2);
-                        if (oOccurincPiceTemp2 != null)
-                            clsAddCarrier._moveX(oOccurincPiceTemp2, dXCorrection * 2);
+                        if (oOccStartPice2 != null)
+                            clsAddCarrier._moveX(oOccStartPice2, (-dXCorrection) * 2);
+                        if (oOccEndPice2 != null)
+                            clsAddCarrier._moveX(oOccEndPice2, dXCorrection * 2);
 
                         //####Position-Correction für Trennstelle
-                        if (oOccuincCarrierEnd != null)
-                           clsAddCarrier._moveX_2(oOccuincCarrierEnd, (-dXCorrection));
-                        if (oOccuincPin != null)
-                          clsAddCarrier._moveX_2(oOccuincPin, dXCorrection);
+                        if (oOccStartPice != null)
+                           clsAddCarrier._moveToX(oOccStartPice, (-dXCorrection));
+                        if (oOccEndPice != null)
+                          clsAddCarrier._moveToX(oOccEndPice, dXCorrection);
                         
 
                     }//if add
@@ -868,11 +868,11 @@ namespace QuickStepControler
                     //Restcarrier überarbeiten wenn noetig
                     if (dRestCarrier > 0 && clsAddCarrier2.iNumCarrier > 0)
                     {
-                        PartDocument oRestart = (PartDocument)_oApp.Documents.Open(myQSsettings._sCadFilePath + "10042503.ipt", false);
-                        oRestart.ComponentDefinition.Parameters.UserParameters["THK"].Value = dRestCarrier / 10;
-                        oRestart.Update();
-                        oRestart.Save();
-                        oRestart.Close(true);
+                        PartDocument oRestCarrier = (PartDocument)_oApp.Documents.Open(myQSsettings._sCadFilePath + "10042503.ipt", false);
+                        oRestCarrier.ComponentDefinition.Parameters.UserParameters["THK"].Value = dRestCarrier / 10;
+                        oRestCarrier.Update();
+                        oRestCarrier.Save();
+                        oRestCarrier.Close(true);
                         clsAddCarrier2.addCarrier("10042503", 0.0);
                     }
 
@@ -899,12 +899,12 @@ namespace QuickStepControler
             catch { }
 
             //temporäre Komponente wieder löschen
-            for (int _iTempConstraintCnt = oAssyDoc.ComponentDefinition.Occurrences.Count;
-                                 _iTempConstraintCnt > 0; _iTempConstraintCnt--)
+            for (int iOcc = oAssyDoc.ComponentDefinition.Occurrences.Count;
+                                 iOcc > 0; iOcc--)
             {
-                if (oAssyDoc.ComponentDefinition.Occurrences[_iTempConstraintCnt].Name == "000:1")
+                if (oAssyDoc.ComponentDefinition.Occurrences[iOcc].Name == "000:1")
                 {
-                    oAssyDoc.ComponentDefinition.Occurrences[_iTempConstraintCnt].Delete();
+                    oAssyDoc.ComponentDefinition.Occurrences[iOcc].Delete();
                     break;
                 }
             }//for
