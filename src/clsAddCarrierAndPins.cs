@@ -165,14 +165,14 @@ namespace QuickStepControler
                 {
 
                     object pWorkPoint = null;
-                    Point vecfacyPoint = TempPartDef.WorkAxes["Rotation_Y"].Line.RootPoint; 
+                    Point pRotCenter = TempPartDef.WorkAxes["Rotation_Y"].Line.RootPoint; 
                     // The pivot's X is moved by half of the current maximum: x - max/2 + max = x +
                     // max/2. Example: max 10 and root X 2 give a pivot at X 7.
-                    vecfacyPoint.X = vecfacyPoint.X - _dXallCarrierMax/2 + _dXallCarrierMax; // Mittelpunkt der Baugruppe -> Mittelpunkt Bezugsebene -> Rotation um diesn Bezugspunkt
+                    pRotCenter.X = pRotCenter.X - _dXallCarrierMax/2 + _dXallCarrierMax; // Mittelpunkt der Baugruppe -> Mittelpunkt Bezugsebene -> Rotation um diesn Bezugspunkt
                     Vector rotaxis = _oAssyDoc.ComponentDefinition.WorkAxes[(2)].Line.Direction.AsVector();
 
                     Matrix rotMatrix = _oApp.TransientGeometry.CreateMatrix();
-                    rotMatrix.SetToRotation(System.Math.PI, rotaxis, vecfacyPoint);
+                    rotMatrix.SetToRotation(System.Math.PI, rotaxis, pRotCenter);
 
                     // This replaces the whole transformation, including the translation set before
                     // insertion. If the Rotation_Y axis is missing, the exception is swallowed and
@@ -228,7 +228,7 @@ namespace QuickStepControler
 
               // The default pivot is the assembly's first work point. It is kept if the part has
               // no axis matching either the name or the index.
-              Point vecfacyPoint = _oAssyDoc.ComponentDefinition.WorkPoints[1].Point; 
+              Point pRotCenter = _oAssyDoc.ComponentDefinition.WorkPoints[1].Point; 
               WorkAxis facyAxis = null;
               try
               {
@@ -255,7 +255,7 @@ namespace QuickStepControler
                       { 
                       }
                   }
-                  vecfacyPoint = oAXis.Line.RootPoint;
+                  pRotCenter = oAXis.Line.RootPoint;
                   oPrt.Close(true);
 
               }
@@ -269,7 +269,7 @@ namespace QuickStepControler
               Matrix rotMatrix = _oApp.TransientGeometry.CreateMatrix();
 
               // The angle is in degrees and is converted to radians. Example: 90 becomes PI/2.
-              rotMatrix.SetToRotation((ocRotation.dRotationAngle / 180) * System.Math.PI, rotaxis, vecfacyPoint);
+              rotMatrix.SetToRotation((ocRotation.dRotationAngle / 180) * System.Math.PI, rotaxis, pRotCenter);
 
               mtxTidentity.MultiplyBy(rotMatrix);
 
@@ -279,7 +279,7 @@ namespace QuickStepControler
           {
 
               // Neu 6.4.2014 - der abstand muss vorher berechnet werden
-              double dRot180_Y = 0;
+              double dPinRotation = 0;
 
               // Without explicit rotation data, only the second pin is turned about Z, by the
               // angle in degrees read from the user property sPropName. If that property is
@@ -291,17 +291,17 @@ namespace QuickStepControler
                   {
 
                       Property oProp = oPartCheck.PropertySets[4][sPropName];
-                      dRot180_Y = _getDoubleValue(oProp.Value.ToString()); // for rotation Y
+                      dPinRotation = _getDoubleValue(oProp.Value.ToString());
 
                       Matrix rotMatrix = _oApp.TransientGeometry.CreateMatrix();
-                      rotMatrix.SetToRotation((dRot180_Y / 180) * System.Math.PI,
+                      rotMatrix.SetToRotation((dPinRotation / 180) * System.Math.PI,
                           _oApp.TransientGeometry.CreateVector(0, 0, 1), _oAssyDoc.ComponentDefinition.WorkPoints[1].Point);
 
                       mtxTidentity.MultiplyBy(rotMatrix);
                   }
                   catch
                   {
-                      dRot180_Y = 0;
+                      dPinRotation = 0;
                   }
 
                   oPartCheck.Close(true);
@@ -341,16 +341,16 @@ namespace QuickStepControler
 
               try
               {
-                  XmlNode oCorrnode = null;
+                  XmlNode xAddEle = null;
                   // An optional "addelement" child adds further parts relative to this pin. Its
                   // failures do not undo the pin.
-                  oCorrnode = xPin.SelectSingleNode("addelement");
+                  xAddEle = xPin.SelectSingleNode("addelement");
 
-                  if (oCorrnode != null)
+                  if (xAddEle != null)
                   {
                       clsAddElement oNewElement = new clsAddElement();
 
-                      oNewElement._addElement(_oApp, _oAssyDoc, oOccInserted, oCorrnode, sProjectPath);
+                      oNewElement._addElement(_oApp, _oAssyDoc, oOccInserted, xAddEle, sProjectPath);
                   }
               }
               catch { }
@@ -853,19 +853,19 @@ namespace QuickStepControler
         /// </summary>
         internal void _rotate_Y_180()
         {
-            Vector vecloc = _oApp.TransientGeometry.CreateVector(0, 1, 0);
+            Vector vecAxis = _oApp.TransientGeometry.CreateVector(0, 1, 0);
 
             ObjectCollection oColl1 = _oApp.TransientObjects.CreateObjectCollection(Type.Missing);
             ObjectCollection omat = _oApp.TransientObjects.CreateObjectCollection(Type.Missing);
 
             foreach (ComponentOccurrence occur in _oAssyDoc.ComponentDefinition.Occurrences)
             {
-                Point vecfacyPoint = _oApp.TransientGeometry.CreatePoint(0,0,0);
+                Point pRotCenter = _oApp.TransientGeometry.CreatePoint(0,0,0);
 
                 Matrix mtx = occur.Transformation;
 
                 Matrix mtxloc = _oApp.TransientGeometry.CreateMatrix();
-                mtxloc.SetToRotation(System.Math.PI, vecloc, vecfacyPoint);
+                mtxloc.SetToRotation(System.Math.PI, vecAxis, pRotCenter);
 
                 mtx.MultiplyBy(mtxloc);
 
