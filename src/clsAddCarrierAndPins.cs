@@ -32,8 +32,6 @@ namespace QuickStepControler
             _oApp = oDoc.Parent;
             _oAssyDoc = oDoc;
 
-            sProjectPath = _oApp.FileLocations.Workspace + "\\"; // Schritt 5
-
             sProjectPath = sCadPath;
 
             // XML Datei einlesen und die entsprechenden Elemente in den uebergebenen Baugruppenpfad einladen
@@ -43,9 +41,7 @@ namespace QuickStepControler
 
             xmldoc.Load(sXmlName);
 
-            string[] sTraeger = new string[3];
-
-            sTraeger = sXmlMainNode.Split(Convert.ToChar("/"));
+            string[] sTraeger = sXmlMainNode.Split('/');
 
 
 
@@ -68,7 +64,7 @@ namespace QuickStepControler
                      {
 
                         xnode = node.Attributes["rotation_y"];
-                        dY_Axis_Rot = _getDoubleValue(xnode.Value.ToString());
+                        dY_Axis_Rot = _getDoubleValue(xnode.Value);
 
                      }
                      catch {}
@@ -143,14 +139,10 @@ namespace QuickStepControler
 
             Matrix mtxTidentity = _oApp.TransientGeometry.CreateMatrix();
 
-            Box bxAll = _oAssyDoc.ComponentDefinition.RangeBox;
-
             Vector vecLoc = _oApp.TransientGeometry.CreateVector(_dXallCarrierMax, 0.0, 0.0);
             mtxTidentity.SetTranslation(vecLoc, false);
 
             oOcc = _oAssyDoc.ComponentDefinition.Occurrences.Add(filename, mtxTidentity);         
-
-            double dRot = 0;
 
             // Änderung 6.2.2014 für Rotationsposition der Camcontroller
 
@@ -164,12 +156,11 @@ namespace QuickStepControler
                 try
                 {
 
-                    object pWorkPoint = null;
                     Point pRotCenter = TempPartDef.WorkAxes["Rotation_Y"].Line.RootPoint; 
                     // The pivot's X is moved by half of the current maximum: x - max/2 + max = x +
                     // max/2. Example: max 10 and root X 2 give a pivot at X 7.
                     pRotCenter.X = pRotCenter.X - _dXallCarrierMax/2 + _dXallCarrierMax; // Mittelpunkt der Baugruppe -> Mittelpunkt Bezugsebene -> Rotation um diesn Bezugspunkt
-                    Vector rotaxis = _oAssyDoc.ComponentDefinition.WorkAxes[(2)].Line.Direction.AsVector();
+                    Vector rotaxis = _oAssyDoc.ComponentDefinition.WorkAxes[2].Line.Direction.AsVector();
 
                     Matrix rotMatrix = _oApp.TransientGeometry.CreateMatrix();
                     rotMatrix.SetToRotation(System.Math.PI, rotaxis, pRotCenter);
@@ -208,15 +199,13 @@ namespace QuickStepControler
        private void addPin(string sPinName, int iPinNo, XmlNode xPin,string sPropName,double dCarrierRotationY=0)
        {
 
-           // Schritt 8: Entsprechendes Teil hinzufügen
+           // Entsprechendes Teil hinzufügen
               
           if (sPinName == "0") return;
         if (sPinName == "13000282") return; // Teil hat noch ein Problem
           string filename = sProjectPath + sPinName + ".ipt";
 
           Matrix mtxTidentity = _oApp.TransientGeometry.CreateMatrix();
-
-          double dRot = 0;
 
           // Änderung 6.2.2014 für Rotationsposition der Camcontroller
 
@@ -229,7 +218,6 @@ namespace QuickStepControler
               // The default pivot is the assembly's first work point. It is kept if the part has
               // no axis matching either the name or the index.
               Point pRotCenter = _oAssyDoc.ComponentDefinition.WorkPoints[1].Point; 
-              WorkAxis facyAxis = null;
               try
               {
 
@@ -314,7 +302,7 @@ namespace QuickStepControler
           // uses "P02_Rotated".
           if (dCarrierRotationY !=0) sDrehung = "_Rotated";
 
-          WorkPoint oPoint = null; // Element versetzen
+          // Element versetzen
           PartComponentDefinition oPartDef = (PartComponentDefinition)oOcc.Definition;
           Vector oMoveCenterpoint = null;
           string sPinNo = iPinNo.ToString("00");
@@ -325,8 +313,7 @@ namespace QuickStepControler
               object pWorkP;
               oOcc.CreateGeometryProxy(oPartDef.WorkPoints[sPinPoint], out pWorkP);
 
-              WorkPointProxy oPointPrx = null;
-              oPointPrx = (WorkPointProxy)pWorkP;
+              WorkPointProxy oPointPrx = (WorkPointProxy)pWorkP;
 
               // This is the vector from the assembly's first work point to the carrier pin point,
               // both in assembly coordinates via the proxy.
@@ -393,9 +380,6 @@ namespace QuickStepControler
                      mtxTidentity.SetToRotation(System.Math.PI,
                           _oApp.TransientGeometry.CreateVector(0, 0, 1), _oAssyDoc.ComponentDefinition.WorkPoints[1].Point); 
 
-                 Matrix invMatrix = _oApp.TransientGeometry.CreateMatrix();
-
-                Box bxAll = _oAssyDoc.ComponentDefinition.RangeBox;
                 Vector vecLoc = _oApp.TransientGeometry.CreateVector(0, 0, 0);
                 // A zero translation keeps any rotation set above and places the frame at the
                 // origin.
@@ -410,9 +394,9 @@ namespace QuickStepControler
 
                 string sFrame = oPrtChk.PropertySets[4]["Catalog_Shortdescription"].Value.ToString();
 
-                string[] sPosFrame = sFrame.Split(Convert.ToChar("-"));
+                string[] sPosFrame = sFrame.Split('-');
 
-                if ((sPosFrame[1].EndsWith("5") == true) || (sPosFrame[1].EndsWith("6") == true))
+                if (sPosFrame[1].EndsWith("5") || sPosFrame[1].EndsWith("6"))
                 {
                     iRet = 2;
                 }
@@ -446,9 +430,9 @@ namespace QuickStepControler
 
                     string sFrame = oPrt.PropertySets[4]["Catalog_Shortdescription"].Value.ToString();
 
-                    string[] sPosFrame = sFrame.Split(Convert.ToChar("-"));
+                    string[] sPosFrame = sFrame.Split('-');
 
-                    if ((sPosFrame[1].EndsWith("5") == true) || (sPosFrame[1].EndsWith("6") == true))
+                    if (sPosFrame[1].EndsWith("5") || sPosFrame[1].EndsWith("6"))
                     {
                         iRet = 2;
                     }
@@ -500,9 +484,6 @@ namespace QuickStepControler
                         _oApp.TransientGeometry.CreateVector(0, 0, 1), _oAssyDoc.ComponentDefinition.WorkPoints[1].Point); 
 
 
-                Matrix invMatrix = _oApp.TransientGeometry.CreateMatrix();
-
-                AssemblyDocument oDoc = (AssemblyDocument)_oApp.ActiveDocument;
                 Vector vecLoc = _oApp.TransientGeometry.CreateVector(_dXallCarrierMin, 0.0, 0.0);
 
                  if(!bRot) // Freistanzteil X Achse ist um 
@@ -532,17 +513,14 @@ namespace QuickStepControler
 
             Vector vecLoc = _oApp.TransientGeometry.CreateVector(_dXallCarrierMax, 0.0, 0.0);
 
-            Matrix mtxTidentity2 = _oApp.TransientGeometry.CreateMatrix();
-            mtxTidentity2.MultiplyBy(mtxTidentity);
-
                 if(!bRot) // Freistanzteil X Achse ist um 
-                       mtxTidentity2.SetToRotation(System.Math.PI,
+                       mtxTidentity.SetToRotation(System.Math.PI,
                           _oApp.TransientGeometry.CreateVector(0, 0, 1), _oAssyDoc.ComponentDefinition.WorkPoints[1].Point); 
 
-            mtxTidentity2.SetTranslation(vecLoc, false);
+            mtxTidentity.SetTranslation(vecLoc, false);
 
 
-                oOcc = _oAssyDoc.ComponentDefinition.Occurrences.Add(filename, mtxTidentity2);
+                oOcc = _oAssyDoc.ComponentDefinition.Occurrences.Add(filename, mtxTidentity);
 
 
             return oOcc;
@@ -568,10 +546,6 @@ namespace QuickStepControler
                  mtxTidentity.SetToRotation(System.Math.PI, _oApp.TransientGeometry.CreateVector(0, 0, 1), _oAssyDoc.ComponentDefinition.WorkPoints[1].Point); 
 
 
-             Matrix invMatrix = _oApp.TransientGeometry.CreateMatrix();
-
-             AssemblyDocument oDoc = (AssemblyDocument)_oApp.ActiveDocument;
-
              Vector vecLoc = _oApp.TransientGeometry.CreateVector(dXval, 1.8, 0.0);
 
            
@@ -594,16 +568,13 @@ namespace QuickStepControler
 
              Vector vecLoc = _oApp.TransientGeometry.CreateVector(dXval, 1.8, 0.0);
 
-             Matrix mtxTidentity2 = _oApp.TransientGeometry.CreateMatrix();
-             mtxTidentity2.MultiplyBy(mtxTidentity);
-
              if (bRot)
-                 mtxTidentity2.SetToRotation(System.Math.PI, _oApp.TransientGeometry.CreateVector(0, 0, 1), _oAssyDoc.ComponentDefinition.WorkPoints[1].Point);
+                 mtxTidentity.SetToRotation(System.Math.PI, _oApp.TransientGeometry.CreateVector(0, 0, 1), _oAssyDoc.ComponentDefinition.WorkPoints[1].Point);
 
-             mtxTidentity2.SetTranslation(vecLoc, false);
+             mtxTidentity.SetTranslation(vecLoc, false);
 
 
-             oOcc = _oAssyDoc.ComponentDefinition.Occurrences.Add(filename, mtxTidentity2);
+             oOcc = _oAssyDoc.ComponentDefinition.Occurrences.Add(filename, mtxTidentity);
 
              return oOcc;
          }

@@ -17,16 +17,14 @@ namespace QuickStepControler
         {
             AssemblyComponentDefinition oAssyCompDef = oAssyDoc.ComponentDefinition;
             bool bAddElements = true;
-            string sFileName = xElement.Attributes["ID"].Value.ToString();
+            string sFileName = xElement.Attributes["ID"].Value;
             // sPrjPath must already end with a separator, since the name and ".ipt" are appended
             // directly.
             string sFileWithPath = sPrjPath + sFileName + ".ipt";
 
             Matrix oMat = oAssyCompDef.Application.TransientGeometry.CreateMatrix();
-            double dRotationAngle = 0;
             clsRotation oRotationChk = new clsRotation();
             bool bRotate = oRotationChk._chkForRotation(xElement);
-            WorkPoint wPC = null;
 
             PartComponentDefinition PartCD;
 
@@ -60,10 +58,9 @@ namespace QuickStepControler
             PartCD = (PartComponentDefinition)oOccSource.Definition;
             try
             {
-                object oBrepOrigin;
-                oOccSource.CreateGeometryProxy(PartCD.WorkPoints["Connection_Element"], out oBrepOrigin);
-                WorkPointProxy wPP = null;
-                wPP = (WorkPointProxy)oBrepOrigin;
+                object oProxy;
+                oOccSource.CreateGeometryProxy(PartCD.WorkPoints["Connection_Element"], out oProxy);
+                WorkPointProxy wPP = (WorkPointProxy)oProxy;
 
                 Point pOC = oAssyDoc.ComponentDefinition.WorkPoints[1].Point;
                 Point pOP = wPP.Point;

@@ -45,7 +45,7 @@ namespace QuickStepControler
                 {
                     // A name with no "_" throws an IndexOutOfRangeException here. sAxle stays "",
                     // so the axis error message below then overwrites this one.
-                    string[] sTmp = xATurn.Name.ToLower().Split(Convert.ToChar("_"));
+                    string[] sTmp = xATurn.Name.ToLower().Split('_');
                     sAxle = sTmp[1].ToLower();
                 }
                 catch
@@ -72,7 +72,7 @@ namespace QuickStepControler
                 }
                 // An angle written exactly as "0" disables rotation. "0.0" does not, and is parsed
                 // as 0 degrees.
-                if (xATurn.Value.ToString().Trim() == "0")
+                if (xATurn.Value.Trim() == "0")
                     bTurnAround = false;
 
                 if (bTurnAround)
@@ -80,7 +80,7 @@ namespace QuickStepControler
                     try
                     {
                         // Parsed with en-US rules, so "45.5" means 45.5 degrees.
-                        dRotationAngle = _getDoubleValue(xATurn.Value.ToString());
+                        dRotationAngle = _getDoubleValue(xATurn.Value);
                     }
                     catch
                     {

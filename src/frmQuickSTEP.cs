@@ -994,9 +994,7 @@ namespace QuickStepControler
         private void finishJob()
         {
             //xml-File verschieben
-            DateTime DT;
-            DT = new DateTime();
-            DT = System.DateTime.Now;
+            DateTime DT = System.DateTime.Now;
 
             string sNewPath = myQSsettings._sPathXML + DT.Year.ToString() + "_"
                                     + string.Format("{0,0:00}", DT.Month) + "_"
