@@ -513,8 +513,7 @@ namespace QuickStepControler
                     clsAddCarrier.addCarrier("000", 0.0); 
                     bNewCarrierAdded = false;
                 }
-                // A non-short-circuit &; both sides are plain bools, so this behaves like &&.
-                if (clsAddCarrier.iNumCarrier > 0 & bNewCarrierAdded)
+                if (clsAddCarrier.iNumCarrier > 0 && bNewCarrierAdded)
                     clsAddCarrier._moveAllToZero(0);
 
                 // The minimum X is taken before the end pieces are placed and is used later as the
@@ -568,7 +567,7 @@ namespace QuickStepControler
                         clsAddCarrier2.addCarrier("000", 0.0);
                         bNewCarrierAdded = false;
                     }
-                    if (clsAddCarrier2.iNumCarrier > 0 & bNewCarrierAdded)
+                    if (clsAddCarrier2.iNumCarrier > 0 && bNewCarrierAdded)
                         clsAddCarrier2._moveAllToZero(0);
 
                     dEndPiceMinX = oAssyDoc.ComponentDefinition.RangeBox.MinPoint.X;
@@ -746,7 +745,7 @@ namespace QuickStepControler
                     clsAddCarrier.addCarrier("000", 0.0); 
                     bNewCarrierAdded = false;
                 }
-                if (clsAddCarrier.iNumCarrier > 0 & bNewCarrierAdded)
+                if (clsAddCarrier.iNumCarrier > 0 && bNewCarrierAdded)
                     clsAddCarrier._moveAllToZero(0);
 
                 dEndPiceMinX = oAssyDoc.ComponentDefinition.RangeBox.MinPoint.X;
@@ -795,7 +794,7 @@ namespace QuickStepControler
                         clsAddCarrier2.addCarrier("000", 0.0);
                         bNewCarrierAdded = false;
                     }
-                    if (clsAddCarrier2.iNumCarrier > 0 & bNewCarrierAdded)
+                    if (clsAddCarrier2.iNumCarrier > 0 && bNewCarrierAdded)
                         clsAddCarrier2._moveAllToZero(0);
 
                     // Unlike the socket side, there is no RangeBox re-read here before the row-2
